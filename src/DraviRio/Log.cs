@@ -14,7 +14,7 @@ namespace DraviRio
         private static string logPath = Path.Combine(Path.GetTempPath(), logFileName);
         public static bool isLog = false;
 
-        public static void InitializeLog(GlobaleseMTOptions options)
+        public static void InitializeLog(TortaliaMTOptions options)
         {
             logPath = Path.Combine(options.GeneralSettings.logPath, logFileName);
             isLog = options.GeneralSettings.logEnabled;

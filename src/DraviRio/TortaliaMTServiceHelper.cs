@@ -17,12 +17,12 @@ namespace DraviRio
     /// credentials from the options, except the login-window calls, which take them from a
     /// LoginResult.
     /// </summary>
-    class GlobaleseMTServiceHelper
+    class TortaliaMTServiceHelper
     {
-        private GlobaleseMTOptions options;
+        private TortaliaMTOptions options;
         internal LanguageHelper languageHelper;
 
-        public GlobaleseMTServiceHelper(GlobaleseMTOptions options)
+        public TortaliaMTServiceHelper(TortaliaMTOptions options)
         {
             this.options = options;
         }
@@ -32,14 +32,14 @@ namespace DraviRio
         {
             // EngineID -2 means the stock engine, -3 means any ready engine of the group for the
             // language pair, and any other value means one fixed engine.
-            if (options.GeneralSettings.GlobaleseEngine.EngineID == -2) //stock engine
+            if (options.GeneralSettings.TortaliaEngine.EngineID == -2) //stock engine
             {
                 try
                 {
                     // The exact Globalese codes are tried first. Only if that finds no stock
                     // engine is every pairing of the matching source and target languages tried.
-                    string glSourceLang = languageHelper.GetLanguageBymemoQLang(srcLangCode).GlobaleseCode;
-                    string glTargetLang = languageHelper.GetLanguageBymemoQLang(trgLangCode).GlobaleseCode;
+                    string glSourceLang = languageHelper.GetLanguageBymemoQLang(srcLangCode).TortaliaCode;
+                    string glTargetLang = languageHelper.GetLanguageBymemoQLang(trgLangCode).TortaliaCode;
                     if (!string.IsNullOrEmpty(glSourceLang) && !string.IsNullOrEmpty(glTargetLang) && GetStockEngineByLanguage(glSourceLang, glTargetLang))
                         return true;
 
@@ -51,7 +51,7 @@ namespace DraviRio
                         {
                             foreach (Language mTrg in matchingLangTarget)
                             {
-                                if (GetStockEngineByLanguage(mSrc.GlobaleseCode, mTrg.GlobaleseCode))
+                                if (GetStockEngineByLanguage(mSrc.TortaliaCode, mTrg.TortaliaCode))
                                     return true;
                             }
                         }
@@ -66,7 +66,7 @@ namespace DraviRio
                     throw new Exception("Stock engine validation error: " + ex.Message);
                 }
             }
-            else if (options.GeneralSettings.GlobaleseEngine.EngineID == -3) //language pair engine
+            else if (options.GeneralSettings.TortaliaEngine.EngineID == -3) //language pair engine
             {
                 try
                 {
@@ -96,9 +96,9 @@ namespace DraviRio
                             // is overwritten with the real id, so -3 is replaced after this call
                             // and later calls take the fixed-engine branch.
                             EngineItem engine = foundEngines.ToList()[0];
-                            options.GeneralSettings.GlobaleseEngine.EngineID = engine.id;
-                            options.GeneralSettings.GlobaleseEngine.SourceLanguage = engine.source_language;
-                            options.GeneralSettings.GlobaleseEngine.TargetLanguage = engine.target_language;
+                            options.GeneralSettings.TortaliaEngine.EngineID = engine.id;
+                            options.GeneralSettings.TortaliaEngine.SourceLanguage = engine.source_language;
+                            options.GeneralSettings.TortaliaEngine.TargetLanguage = engine.target_language;
                         }
                     }
                 }
@@ -113,9 +113,9 @@ namespace DraviRio
                 {
                     // A fixed engine is only checked, never changed. Its stored languages must
                     // match the project's pair.
-                    if (!languageHelper.ValidateLanguagesAreMatching(srcLangCode, options.GeneralSettings.GlobaleseEngine.SourceLanguage, false))
+                    if (!languageHelper.ValidateLanguagesAreMatching(srcLangCode, options.GeneralSettings.TortaliaEngine.SourceLanguage, false))
                         throw new Exception("Source language of memoQ project and Globalese engine are mismatched.");
-                    if (!languageHelper.ValidateLanguagesAreMatching(trgLangCode, options.GeneralSettings.GlobaleseEngine.TargetLanguage, false))
+                    if (!languageHelper.ValidateLanguagesAreMatching(trgLangCode, options.GeneralSettings.TortaliaEngine.TargetLanguage, false))
                         throw new Exception("Target language of memoQ project and Globalese engine are mismatched.");
                 }
                 catch (Exception ex)
@@ -143,8 +143,8 @@ namespace DraviRio
                     IEnumerable<StockEngineItem> stockEngine = new JavaScriptSerializer().Deserialize<List<StockEngineItem>>(strResponse).Where(x => x.id == "stock");
                     if (stockEngine.Count() != 0)
                     {
-                        options.GeneralSettings.GlobaleseEngine.SourceLanguage = stockEngine.ToList()[0].source_language;
-                        options.GeneralSettings.GlobaleseEngine.TargetLanguage = stockEngine.ToList()[0].target_language;
+                        options.GeneralSettings.TortaliaEngine.SourceLanguage = stockEngine.ToList()[0].source_language;
+                        options.GeneralSettings.TortaliaEngine.TargetLanguage = stockEngine.ToList()[0].target_language;
                         return true;
                     }
                 }
@@ -152,7 +152,7 @@ namespace DraviRio
             return false;
         }
 
-        internal int CreateGlobaleseProject()
+        internal int CreateTortaliaProject()
         {
             HttpWebRequest webRequest = GetRequestByOptions("POST", "/api/v2.1/projects");
             webRequest.ContentType = "application/json; charset=utf-8";
@@ -164,10 +164,10 @@ namespace DraviRio
                                           "\"target-language\": \"{1}\"," + Environment.NewLine +
                                           "\"group\": {2}," + Environment.NewLine +
                                           "\"engine\": {3}}}",
-                                        options.GeneralSettings.GlobaleseEngine.SourceLanguage,
-                                        options.GeneralSettings.GlobaleseEngine.TargetLanguage,
+                                        options.GeneralSettings.TortaliaEngine.SourceLanguage,
+                                        options.GeneralSettings.TortaliaEngine.TargetLanguage,
                                         options.GeneralSettings.GroupID.ToString(),
-                                        options.GeneralSettings.GlobaleseEngine.EngineID == -2 ? "\"stock\"" : options.GeneralSettings.GlobaleseEngine.EngineID.ToString());
+                                        options.GeneralSettings.TortaliaEngine.EngineID == -2 ? "\"stock\"" : options.GeneralSettings.TortaliaEngine.EngineID.ToString());
 
 
             byte[] postBytes = Encoding.UTF8.GetBytes(data);
@@ -203,8 +203,8 @@ namespace DraviRio
                                           "\"source-language\": \"{1}\"," + Environment.NewLine +
                                           "\"target-language\": \"{2}\"}}",
                                         globaleseProjectID,
-                                        options.GeneralSettings.GlobaleseEngine.SourceLanguage,
-                                        options.GeneralSettings.GlobaleseEngine.TargetLanguage);
+                                        options.GeneralSettings.TortaliaEngine.SourceLanguage,
+                                        options.GeneralSettings.TortaliaEngine.TargetLanguage);
 
             byte[] postBytes = Encoding.UTF8.GetBytes(data);
             webRequest.ContentLength = postBytes.Length;
@@ -329,7 +329,7 @@ namespace DraviRio
             }
         }
 
-        public void CleanUpGlobaleseProject(int globaleseProjectID)
+        public void CleanUpTortaliaProject(int globaleseProjectID)
         {
 
             // Cleanup never throws. Each failure is only logged, and a failed delete does not stop
@@ -377,7 +377,7 @@ namespace DraviRio
                     List<GlProject> projects = new JavaScriptSerializer().Deserialize<List<GlProject>>(strResponse);
 
                     // A project counts as old when it has the fixed name given in
-                    // CreateGlobaleseProject and is more than 2 days old, measured against local
+                    // CreateTortaliaProject and is more than 2 days old, measured against local
                     // time.
                     return projects.Where(x => x.name == "memoQTranslationProject" &&
                                                DateTime.Now - x.created_at > new TimeSpan(2, 00, 00, 00)).Select(x => x.id).ToList();
@@ -421,9 +421,9 @@ namespace DraviRio
             return groups;
         }
 
-        internal List<GlobaleseEngine> GetEngines(LoginResult loginResult, int selectedGroupID)
+        internal List<TortaliaEngine> GetEngines(LoginResult loginResult, int selectedGroupID)
         {
-            List<GlobaleseEngine> result = new List<GlobaleseEngine>();
+            List<TortaliaEngine> result = new List<TortaliaEngine>();
             using (WebResponse webResponse = GetRequestByLoginResult("GET", loginResult, "/api/v2.1/engines?groups=" + selectedGroupID.ToString()).GetResponse())
             {
                 using (StreamReader res = new StreamReader(webResponse.GetResponseStream()))
@@ -432,7 +432,7 @@ namespace DraviRio
                     List<EngineItem> serializedResult = new JavaScriptSerializer().Deserialize<List<EngineItem>>(strResponse);
                     foreach (EngineItem engine in serializedResult)
                     {
-                        GlobaleseEngine newEngine = new GlobaleseEngine(engine);
+                        TortaliaEngine newEngine = new TortaliaEngine(engine);
                         result.Add(newEngine);
                     }
                 }
@@ -440,16 +440,16 @@ namespace DraviRio
             return result;
         }
 
-        internal List<GlobaleseLanguage> GetLanguages()
+        internal List<EvraDor.TortaliaLanguage> GetLanguages()
         {
-            List<GlobaleseLanguage> result = new List<GlobaleseLanguage>();
+            List<EvraDor.TortaliaLanguage> result = new List<EvraDor.TortaliaLanguage>();
             // Uses the saved options, not a LoginResult, unlike the other login-window calls.
             using (WebResponse webResponse = GetRequest("GET", options.GeneralSettings.BaseURL, "/api/v2.1/languages", options.SecureSettings.UserName, options.SecureSettings.ApiKey).GetResponse())
             {
                 using (StreamReader res = new StreamReader(webResponse.GetResponseStream()))
                 {
                     string strResponse = res.ReadToEnd();
-                    result = new JavaScriptSerializer().Deserialize<List<GlobaleseLanguage>>(strResponse);                   
+                    result = new JavaScriptSerializer().Deserialize<List<EvraDor.TortaliaLanguage>>(strResponse);                   
                 }
             }
             return result;
