@@ -242,7 +242,7 @@ namespace DraviRio
                     // FillEngines is not run for each intermediate selection. It is run once,
                     // explicitly, with the final group below.
                     cbGroup.SelectedIndexChanged -= this.cbGroup_SelectedIndexChanged;
-                    cbGroup.DataSource = new BindingSource(sortedDict, null);
+                    cbGroup.DataSource = new BindingSource(sortedDict.ToList(), null);
                     cbGroup.DisplayMember = "Value";
                     cbGroup.ValueMember = "Key";
                     int sel = -1;
@@ -307,7 +307,7 @@ namespace DraviRio
                     if (engines.Count > 0)
                     {
                         var sortedEngines = engines.OrderBy(x => x.DisplayName);
-                        cbEngine.DataSource = new BindingSource(sortedEngines, null);
+                        cbEngine.DataSource = new BindingSource(sortedEngines.ToList(), null);
                         cbEngine.DisplayMember = "DisplayName";
                         cbEngine.ValueMember = "EngineID";
                         TortaliaEngine engine = null;

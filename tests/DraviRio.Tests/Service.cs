@@ -54,7 +54,11 @@ namespace DraviRio.Tests
 
         public string Log
         {
-            get { return File.ReadAllText(Path.Combine(LogPath, "DraviRio_Log.txt")); }
+            get
+            {
+                string path = Path.Combine(LogPath, "DraviRio_Log.txt");
+                return File.Exists(path) ? File.ReadAllText(path) : "";
+            }
         }
 
         public string Call(string method, string route, string body = "")
