@@ -391,14 +391,13 @@ namespace DraviRio
         {
             using (WebResponse webResponse = GetRequestByLoginResult("GET", loginResult, "/api/v2.1/").GetResponse())
             {
-                // A failure set here is overwritten by the assignment after the block, so the
-                // method only reports failure by throwing from GetResponse.
+                // Success is set first, so that a status other than OK or a body marks a failure.
+                loginResult.LoginSuccessful = true;
                 if (((HttpWebResponse)webResponse).StatusCode != HttpStatusCode.OK || webResponse.ContentLength != 0)
                 {
                     loginResult.LoginSuccessful = false;
                 }
             }
-            loginResult.LoginSuccessful = true;
         }
 
         internal Dictionary<int, string> GetGroups(LoginResult loginResult)
