@@ -10,8 +10,12 @@ namespace DraviRio
     {
         public TortaliaMTOptions(PluginSettings serializedSettings) : base(serializedSettings)
         {
-            Uri urlTemp = new Uri(GeneralSettings.BaseURL);
-            GeneralSettings.BaseURL = urlTemp.Scheme + "://" + urlTemp.Authority;
+            // An empty address, as before a first login, is kept as it is.
+            if (!string.IsNullOrEmpty(GeneralSettings.BaseURL))
+            {
+                Uri urlTemp = new Uri(GeneralSettings.BaseURL);
+                GeneralSettings.BaseURL = urlTemp.Scheme + "://" + urlTemp.Authority;
+            }
 
             Log.InitializeLog(this);
         }

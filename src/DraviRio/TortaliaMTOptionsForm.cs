@@ -55,8 +55,12 @@ namespace DraviRio
             // setting. The options property must be assigned before the form is shown.
             Log.InitializeLog(options);
 
-            Uri uri = new Uri(options.GeneralSettings.BaseURL);
-            options.GeneralSettings.BaseURL = uri.Scheme + "://" + uri.Authority;
+            // An empty address, as on first use, is left for the user to type.
+            if (!string.IsNullOrEmpty(options.GeneralSettings.BaseURL))
+            {
+                Uri uri = new Uri(options.GeneralSettings.BaseURL);
+                options.GeneralSettings.BaseURL = uri.Scheme + "://" + uri.Authority;
+            }
             tbBaseURL.Text = options.GeneralSettings.BaseURL;
             tbUserName.Text = options.SecureSettings.UserName;
             tbApiKey.Text = options.SecureSettings.ApiKey;
@@ -110,7 +114,8 @@ namespace DraviRio
             try
             {
                 // These controls are re-enabled by HandleLoginFinished once the login attempt
-                // ends.
+                // ends, or by the catch below when it fails before that, such as on an address
+                // with no scheme.
                 setControlsEnabledState(false);
                 btnOK.Enabled = false;
 
@@ -128,6 +133,8 @@ namespace DraviRio
                 {
                     MessageBox.Show("Error while checking login credentials: " + ex.Message, "Login error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
+                setControlsEnabledState(true);
+                SetLoginStatus(false);
             }
 
 
@@ -139,13 +146,14 @@ namespace DraviRio
             // The field is replaced before HandleLoginFinished runs, because that method and
             // SetLoginStatus read the field, not a parameter.
             loginResult = await LoginCore(baseURL, userName, apiKey);
-            HandleLoginFinished();
             // The address box is set only on success, showing the trimmed form that the login
-            // used.
+            // used. It is set before HandleLoginFinished, whose login status then overrides what
+            // the box's TextChanged handler disables.
             if (loginResult.LoginSuccessful == true)
             {
                 tbBaseURL.Text = baseURL;
             }
+            HandleLoginFinished();
         }
 
         private async Task<LoginResult> LoginCore(string baseURL, string userName, string apikey)
@@ -262,7 +270,13 @@ namespace DraviRio
                 }
                 else
                 {
+                    // Items can only be cleared once a bound list is unbound. The handler is
+                    // detached, as above, so no engines are filled for the emptied selection.
+                    cbGroup.SelectedIndexChanged -= this.cbGroup_SelectedIndexChanged;
+                    cbGroup.DataSource = null;
+                    cbGroup.SelectedIndexChanged += this.cbGroup_SelectedIndexChanged;
                     cbGroup.Items.Clear();
+                    cbEngine.DataSource = null;
                     cbEngine.Items.Clear();
                 }
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using MemoQ.MTInterfaces;
@@ -37,6 +38,7 @@ namespace DraviRio.Tests
         private static PluginSettings EditOptions(HostEnvironment environment, TortaliaMTOptions options, Func<Form, bool> ready, Action<Form> act)
         {
             PluginSettings result = null;
+            Exception error = null;
             bool wasReady = false;
             using (ManualResetEvent closed = new ManualResetEvent(false))
             {
@@ -56,12 +58,20 @@ namespace DraviRio.Tests
                             form.Close();
                     };
                     timer.Start();
-                    result = new DraviRioDirector { Environment = environment }.EditOptions(null, options.GetSerializedSettings());
+                    try
+                    {
+                        result = new DraviRioDirector { Environment = environment }.EditOptions(null, options.GetSerializedSettings());
+                    }
+                    catch (Exception e)
+                    {
+                        error = e;
+                    }
                     timer.Dispose();
                     closed.Set();
                 });
                 closed.WaitOne();
             }
+            Assert.Null(error);
             Assert.True(wasReady, "the dialog never got ready");
             return result;
         }
@@ -69,6 +79,16 @@ namespace DraviRio.Tests
         private static T Get<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls[name];
+        }
+
+        /// <summary>
+        /// Types the address and clicks "Check login", as the user does.
+        /// </summary>
+        private static void CheckLogin(Form form, string address)
+        {
+            LinkLabel link = Get<LinkLabel>(form, "lnkRetrieveLangs");
+            Get<TextBox>(form, "tbBaseURL").Text = address;
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
         }
 
         private static string[] Engines(Form form)
@@ -142,6 +162,34 @@ namespace DraviRio.Tests
                 TortaliaMTOptions options = new TortaliaMTOptions(saved);
                 Assert.Equal(2, options.GeneralSettings.GroupID);
                 Assert.Equal(12, options.GeneralSettings.TortaliaEngine.EngineID);
+            }
+        }
+   
+        [Fact]
+        public void FirstUseLogsInWithATypedAddressAfterOneWithNoScheme()
+        {
+            using (Service service = new Service())
+            {
+                TortaliaMTOptions firstUse = service.Options(-1, -1);
+                firstUse.GeneralSettings.BaseURL = "";
+                int step = 0;
+
+                PluginSettings saved = EditOptions(new HostEnvironment(), firstUse, form =>
+                {
+                    if (step == 0)
+                        CheckLogin(form, service.BaseURL.Substring("http://".Length));
+                    else if (step == 1 && Get<TextBox>(form, "tbBaseURL").Enabled && Get<LinkLabel>(form, "lnkRetrieveLangs").Enabled)
+                        CheckLogin(form, service.BaseURL + "/");
+                    else
+                        return step == 2 && Get<Button>(form, "btnOK").Enabled;
+                    step++;
+                    return false;
+                }, form => Get<Button>(form, "btnOK").PerformClick());
+
+                Assert.Contains("Error while checking login credentials", service.Log);
+                TortaliaMTOptions options = new TortaliaMTOptions(saved);
+                Assert.Equal(service.BaseURL, options.GeneralSettings.BaseURL);
+                Assert.Equal(2, options.GeneralSettings.GroupID);
             }
         }
     }
