@@ -27,10 +27,10 @@ namespace DraviRio
         ComboBox cbGroup;
         ComboBox cbEngine;
         private CheckBox chLogEnabled;
-        private Label label1;
-        private Label label2;
+        private Label lblMatchPatchWarning;
+        private Label lblMatchPatchSetting;
         private TextBox tbLogPath;
-        private Label label3;
+        private Label lblLogPath;
 
         private delegate void LoginDelegate(string userName, string apiKey);
 
@@ -459,10 +459,10 @@ namespace DraviRio
             this.cbGroup = new System.Windows.Forms.ComboBox();
             this.cbEngine = new System.Windows.Forms.ComboBox();
             this.chLogEnabled = new System.Windows.Forms.CheckBox();
-            this.label1 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lblMatchPatchWarning = new System.Windows.Forms.Label();
+            this.lblMatchPatchSetting = new System.Windows.Forms.Label();
             this.tbLogPath = new System.Windows.Forms.TextBox();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lblLogPath = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
             // lblUserName
@@ -591,27 +591,27 @@ namespace DraviRio
             this.chLogEnabled.UseVisualStyleBackColor = true;
             this.chLogEnabled.CheckedChanged += new System.EventHandler(this.chLogEnabled_CheckedChanged);
             // 
-            // label1
+            // lblMatchPatchWarning
             // 
-            this.label1.AutoSize = true;
-            this.label1.BackColor = System.Drawing.SystemColors.Control;
-            this.label1.ForeColor = System.Drawing.Color.Red;
-            this.label1.Location = new System.Drawing.Point(7, 262);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(347, 13);
-            this.label1.TabIndex = 19;
-            this.label1.Text = "Make sure to switch off the option to use MT for MatchPatch in memoQ!";
+            this.lblMatchPatchWarning.AutoSize = true;
+            this.lblMatchPatchWarning.BackColor = System.Drawing.SystemColors.Control;
+            this.lblMatchPatchWarning.ForeColor = System.Drawing.Color.Red;
+            this.lblMatchPatchWarning.Location = new System.Drawing.Point(7, 262);
+            this.lblMatchPatchWarning.Name = "lblMatchPatchWarning";
+            this.lblMatchPatchWarning.Size = new System.Drawing.Size(347, 13);
+            this.lblMatchPatchWarning.TabIndex = 19;
+            this.lblMatchPatchWarning.Text = "Make sure to switch off the option to use MT for MatchPatch in memoQ!";
             // 
-            // label2
+            // lblMatchPatchSetting
             // 
-            this.label2.AutoSize = true;
-            this.label2.BackColor = System.Drawing.SystemColors.Control;
-            this.label2.ForeColor = System.Drawing.Color.Red;
-            this.label2.Location = new System.Drawing.Point(7, 279);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(336, 13);
-            this.label2.TabIndex = 19;
-            this.label2.Text = "In MT settings, go to Settings tab and turn Off the MatchPatch option.";
+            this.lblMatchPatchSetting.AutoSize = true;
+            this.lblMatchPatchSetting.BackColor = System.Drawing.SystemColors.Control;
+            this.lblMatchPatchSetting.ForeColor = System.Drawing.Color.Red;
+            this.lblMatchPatchSetting.Location = new System.Drawing.Point(7, 279);
+            this.lblMatchPatchSetting.Name = "lblMatchPatchSetting";
+            this.lblMatchPatchSetting.Size = new System.Drawing.Size(336, 13);
+            this.lblMatchPatchSetting.TabIndex = 19;
+            this.lblMatchPatchSetting.Text = "In MT settings, go to Settings tab and turn Off the MatchPatch option.";
             // 
             // tbLogPath
             // 
@@ -620,13 +620,13 @@ namespace DraviRio
             this.tbLogPath.Size = new System.Drawing.Size(345, 20);
             this.tbLogPath.TabIndex = 20;
             // 
-            // label3
+            // lblLogPath
             // 
-            this.label3.Location = new System.Drawing.Point(8, 218);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(95, 17);
-            this.label3.TabIndex = 21;
-            this.label3.Text = "Log file path";
+            this.lblLogPath.Location = new System.Drawing.Point(8, 218);
+            this.lblLogPath.Name = "lblLogPath";
+            this.lblLogPath.Size = new System.Drawing.Size(95, 17);
+            this.lblLogPath.TabIndex = 21;
+            this.lblLogPath.Text = "Log file path";
             // 
             // TortaliaMTOptionsForm
             // 
@@ -635,10 +635,10 @@ namespace DraviRio
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
             this.ClientSize = new System.Drawing.Size(461, 339);
-            this.Controls.Add(this.label3);
+            this.Controls.Add(this.lblLogPath);
             this.Controls.Add(this.tbLogPath);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lblMatchPatchSetting);
+            this.Controls.Add(this.lblMatchPatchWarning);
             this.Controls.Add(this.chLogEnabled);
             this.Controls.Add(this.cbEngine);
             this.Controls.Add(this.cbGroup);
